@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using QuameVio.Threads;
 using UnityEngine;
@@ -46,5 +47,17 @@ public class ThreadManagerTests
         Engine.PlayFrame();
         Assert.Equal( frame + 1, Time.frameCount );
         Assert.Equal( new[] { "main", "first True", "second" }, ran );
+
+        // An action that throws aborts that frame's drain; the rest still runs on the next frame.
+        var throwing = new Thread( () =>
+        {
+            ThreadManager.RunOnUnityThread( () => throw new InvalidOperationException( "broken" ) );
+            ThreadManager.RunOnUnityThread( () => ran.Add( "after failure" ) );
+        } );
+        throwing.Start();
+        throwing.Join();
+        Assert.Throws<TargetInvocationException>( Engine.PlayFrame );
+        Engine.PlayFrame();
+        Assert.Equal( "after failure", ran[^1] );
     }
 }

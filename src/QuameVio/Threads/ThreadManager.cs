@@ -79,21 +79,27 @@ namespace QuameVio.Threads
             // re-read after each dequeue.
             var actionsRemaining = ActionQueue.Count;
 
-            do
+            // An action that throws ends this drain; the finally lets a later Update drain the rest.
+            try
             {
-                lock( ActionQueue )
+                do
                 {
-                    if( ActionQueue.Count > 0 )
+                    lock( ActionQueue )
                     {
-                        actionToRun = ActionQueue.Dequeue();
-                        actionsRemaining = ActionQueue.Count;
+                        if( ActionQueue.Count > 0 )
+                        {
+                            actionToRun = ActionQueue.Dequeue();
+                            actionsRemaining = ActionQueue.Count;
+                        }
                     }
-                }
-                if ( actionToRun == null ) Debug.WriteLine( "ProcessActionsRoutine received a null Action." );
-                else actionToRun();
-            } while ( actionsRemaining > 0 );
-            
-            CurrentlyProcessing = false;
+                    if ( actionToRun == null ) Debug.WriteLine( "ProcessActionsRoutine received a null Action." );
+                    else actionToRun();
+                } while ( actionsRemaining > 0 );
+            }
+            finally
+            {
+                CurrentlyProcessing = false;
+            }
         }
 
         /// <summary>
